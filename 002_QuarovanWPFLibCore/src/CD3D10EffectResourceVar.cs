@@ -1,0 +1,17 @@
+using System;
+
+namespace Quarovan.WPFLibCore {
+    /// <summary>
+    /// Stores a borrowed effect variable pointer and never releases it.
+    /// </summary>
+    public class CD3D10EffectResourceVar {
+        private IntPtr m_pVar;
+        private static unsafe char* s_pMyClass;
+        public CD3D10EffectResourceVar() {
+            m_pVar = IntPtr.Zero;
+        }
+        public void Attach(IntPtr pVar) {
+            m_pVar = pVar;
+        }
+    }
+}

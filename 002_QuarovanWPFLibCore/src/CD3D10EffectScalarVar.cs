@@ -1,0 +1,17 @@
+using System;
+
+namespace Quarovan.WPFLibCore {
+    /// <summary>
+    /// Stores a borrowed scalar variable pointer and never releases it.
+    /// </summary>
+    public class CD3D10EffectScalarVar {
+        private IntPtr m_pVar;
+        private static unsafe char* s_pMyClass;
+        public CD3D10EffectScalarVar() {
+            m_pVar = IntPtr.Zero;
+        }
+        public void Attach(IntPtr pVar) {
+            m_pVar = pVar;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Quarovan.WPFLib.Common;
+
+namespace Quarovan.WPFLibCore
+{
+    /// <summary>
+    /// Holds only a static class-name pointer here.
+    /// </summary>
+    public class CHashChecker
+    {
+        unsafe static char* s_pMyClass;
+    }
+}
