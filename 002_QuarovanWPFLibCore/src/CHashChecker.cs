@@ -5,7 +5,7 @@ namespace Quarovan.WPFLibCore
     /// <summary>
     /// Holds only a static class-name pointer here.
     /// </summary>
-    public class CHashChecker
+    public partial class CHashChecker
     {
         unsafe static char* s_pMyClass;
     }

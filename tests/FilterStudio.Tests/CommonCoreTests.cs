@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Quarovan.WPFLib.Common;
+using Quarovan.WPFLibCore;
+using Xunit;
+
+namespace FilterStudio.Tests
+{
+    public class SamplePlugin : IBasicPlugin
+    {
+        public Assembly Asm { get; set; }
+        public string Info { get { return "info"; } }
+        public string Name { get { return "sample"; } }
+        public object[] Params { get { return new object[0]; } }
+    }
+
+    public class CommonCoreTests
+    {
+        internal static Stream Data(string name)
+        {
+            return typeof(CommonCoreTests).Assembly.GetManifestResourceStream("FilterStudio.Tests.Data." + name);
+        }
+
+        [Fact]
+        public void PluginInterfacesAreCreatedWithTheirAssembly()
+        {
+            var asm = typeof(CommonCoreTests).Assembly;
+            var plugin = Assert.Single(AssemblyHandler.GetPluginInterface(asm));
+            Assert.IsType<SamplePlugin>(plugin);
+            Assert.Same(asm, plugin.Asm);
+        }
+
+        [Fact]
+        public void VertTableReadsSingleAndExtensionSubstitutions()
+        {
+            // vert.ttf: lookups of type 1 (formats 1, 2) and type 7, two 'vert' features sharing lookups, a 'vrt2' left out
+            using (var s = Data("vert.ttf"))
+            {
+                var map = FontFileInfo.Create(s, 0).GetVertLayoutTable();
+                Assert.Equal(11, map.Count);
+                Assert.Equal(21u, map[1]);
+                Assert.Equal(40u, map[5]);
+                Assert.Equal(38u, map[14]);
+                Assert.False(map.ContainsKey(6));
+            }
+        }
+
+        [Fact]
+        public void NotAFontGivesNoInfo()
+        {
+            using (var s = new MemoryStream(new byte[64]))
+            {
+                Assert.Null(FontFileInfo.Create(s, 0));
+            }
+        }
+
+        [Fact]
+        public void VideoHandleFallsBackToThePicture()
+        {
+            // 1x1 PNG: the video path refuses it, the picture path takes it
+            byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
+            using (var handle = new CD2DVideoHandle())
+            {
+                Assert.True(handle.Attach(png, false));
+                Assert.True(handle.IsImage);
+                Assert.Equal(new System.Windows.Size(1, 1), (System.Windows.Size)handle.GetSize());
+            }
+            using (var handle = new CD2DVideoHandle())
+            {
+                Assert.False(handle.Attach(new byte[16], true));
+            }
+        }
+    }
+}
