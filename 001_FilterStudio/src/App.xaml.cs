@@ -218,6 +218,7 @@ namespace FilterStudio
                 PluginTargetAssembly = AssemblyHandler.GetAssembly(loc, "*.pin");
                 foreach (Assembly p in PluginTargetAssembly)
                 {
+                    AssemblyHandler.AppendAddOn(p);
                     PluginAdd(p);
                 }
 
@@ -236,9 +237,9 @@ namespace FilterStudio
                 view.DataContext = _mainviewmodel;
                 view.Show();
 
-                // Only the first command-line argument is opened; any others are ignored.
+                // Only the first command-line argument is opened, once MainView.Loaded has initialised the view model; any others are ignored.
                 if (e.Args.Length > 0)
-                    _mainviewmodel.ImportFile(e.Args[0]);
+                    view.Loaded += (s, a) => _mainviewmodel.ImportFile(e.Args[0]);
 
                 //プリセット事前ロードスレッドの登録
                 _preloadworker = new BackgroundWorker();

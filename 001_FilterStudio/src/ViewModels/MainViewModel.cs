@@ -2108,7 +2108,7 @@ namespace FilterStudio.ViewModels
                     }
                     else
                     {
-                        FilterStudio.AlertWindow win = new FilterStudio.AlertWindow(Application.Current.MainWindow, FilterStudio.Properties.Resources.Alert_IlligalSourceFile, Properties.Resources.Header_Error + ExpoertVM.FileName);
+                        FilterStudio.AlertWindow win = new FilterStudio.AlertWindow(Application.Current.MainWindow, FilterStudio.Properties.Resources.Alert_IlligalSourceFile, Properties.Resources.Header_Error + filename);
                         win.Show();
                     }
                 }
@@ -2193,7 +2193,7 @@ namespace FilterStudio.ViewModels
         {
             if (ImageVariable != null)
             {
-                Point vec = new Point(0, 0);
+                Point vec = new Point(0, ImageVariable.BaseImageTranslate.Y);
                 ImageVariable.BaseImageTranslate = vec;
             }
         }
@@ -2216,7 +2216,7 @@ namespace FilterStudio.ViewModels
         {
             if (ImageVariable != null)
             {
-                Point vec = new Point(0, ImageVariable.BaseImageTranslate.Y);
+                Point vec = new Point(ImageVariable.BaseImageTranslate.X, 0);
                 ImageVariable.BaseImageTranslate = vec;
             }
         }
@@ -2314,7 +2314,7 @@ namespace FilterStudio.ViewModels
                     }
                     else
                     {
-                        FilterStudio.AlertWindow win = new FilterStudio.AlertWindow(Application.Current.MainWindow, FilterStudio.Properties.Resources.Alert_IlligalDropFile, Properties.Resources.Header_Error + ExpoertVM.FileName);
+                        FilterStudio.AlertWindow win = new FilterStudio.AlertWindow(Application.Current.MainWindow, FilterStudio.Properties.Resources.Alert_IlligalDropFile, Properties.Resources.Header_Error + file);
                         win.Show();
                     }
                 }

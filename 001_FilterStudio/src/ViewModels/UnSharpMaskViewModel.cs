@@ -32,7 +32,7 @@ namespace FilterStudio.ViewModels
 
         public override string Info
         {
-            get { return Properties.FilterInfoResources.BloomEffectInfo; }
+            get { return Properties.FilterInfoResources.UnSharpMaskInfo; }
         }
 
         public override string Name
