@@ -1,0 +1,84 @@
+using System;
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Xml.XPath;
+using Quarovan.WPFLib.Common.PhotoMovie;
+using Quarovan.WPFLib.Model.PhotoMovie;
+
+namespace Quarovan.WPFLib.ViewModels.PhotoMovie
+{
+    /// <summary>
+    /// シーンリソース（ルートがContextHandlerのモデルXML）を読み、ビューモデルの木を持つ
+    /// </summary>
+    public partial class ContextHandlerViewModel : PencilViewModelBase, IDisposable
+    {
+        private double _canvaswidth;
+        private double _canvasheight;
+        private bool _framepriority;
+
+        public ContextHandlerViewModel()
+        {
+            Handler = this;
+            AudioElements = new ObservableCollection<PencilViewModelBase>();
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        protected virtual void Dispose(bool disposing)
+        {
+        }
+
+        /// <summary>
+        /// 埋め込みリソースのシーンを読み込み、ビューモデルの木を作り直す
+        /// </summary>
+        public void AttachResource(string resourcename)
+        {
+            using (var stream = ObjectCreator.OpenResource(resourcename))
+            {
+                var nav = new XPathDocument(stream).CreateNavigator();
+                nav.MoveToChild(XPathNodeType.Element);
+                Attach(ObjectCreator.CreateModel(nav));
+            }
+            var hash = new Hashtable();
+            CollectViewModels(null, hash);
+            AudioElements.Clear();
+            foreach (var vm in hash.Values.Cast<PencilViewModelBase>().Where(v => v.AttachedModel is Audio))
+            {
+                AudioElements.Add(vm);
+            }
+        }
+
+        public object CreateViewModelObject(string name)
+        {
+            return ObjectCreator.CreateViewModel(name, this);
+        }
+
+        public ObservableCollection<PencilViewModelBase> AudioElements { get; private set; }
+
+        public double CanvasWidth
+        {
+            get { return _canvaswidth; }
+            set { _canvaswidth = value; OnPropertyChanged("CanvasWidth"); }
+        }
+
+        public double CanvasHeight
+        {
+            get { return _canvasheight; }
+            set { _canvasheight = value; OnPropertyChanged("CanvasHeight"); }
+        }
+
+        /// <summary>
+        /// 再生時にフレームの表示を優先する
+        /// </summary>
+        public bool FramePriority
+        {
+            get { return _framepriority; }
+            set { _framepriority = value; OnPropertyChanged("FramePriority"); }
+        }
+    }
+}
