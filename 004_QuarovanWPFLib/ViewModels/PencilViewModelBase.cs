@@ -61,6 +61,14 @@ namespace Quarovan.WPFLib.ViewModels
             return _lists.TryGetValue(name, out list) ? list : CreateList(_model.GetListAttribute(name));
         }
 
+        /// <summary>
+        /// 子ビューモデルのリスト（名前とリスト、モデルの順）
+        /// </summary>
+        internal IEnumerable<KeyValuePair<string, ObservableCollection<PencilViewModelBase>>> ChildLists
+        {
+            get { return _lists; }
+        }
+
         private ObservableCollection<PencilViewModelBase> CreateList(ModelAttribute attr)
         {
             var list = new ObservableCollection<PencilViewModelBase>();

@@ -1,9 +1,12 @@
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
+using System.Windows;
 using System.Xml.XPath;
 using Quarovan.WPFLib.Common.PhotoMovie;
+using Quarovan.WPFLib.Control.PhotoMovie;
 using Quarovan.WPFLib.Model.PhotoMovie;
 
 namespace Quarovan.WPFLib.ViewModels.PhotoMovie
@@ -31,6 +34,8 @@ namespace Quarovan.WPFLib.ViewModels.PhotoMovie
 
         protected virtual void Dispose(bool disposing)
         {
+            if (_clock != null) _clock.Stop();
+            CloseOutput(false);
         }
 
         /// <summary>
@@ -50,6 +55,28 @@ namespace Quarovan.WPFLib.ViewModels.PhotoMovie
             foreach (var vm in hash.Values.Cast<PencilViewModelBase>().Where(v => v.AttachedModel is Audio))
             {
                 AudioElements.Add(vm);
+            }
+            foreach (var vm in hash.Values.Cast<PencilViewModelBase>().Where(v => v.AttachedModel is SceneImageVariable))
+            {
+                vm.PropertyChanged += SourceChanged;
+            }
+        }
+
+        /// <summary>
+        /// 素材が変わったら、Coreで開いてサイズ、長さ、フレームレートを入れる（開けなければ0）
+        /// </summary>
+        private void SourceChanged(object sender, PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != "Source") return;
+            var vm = (PencilViewModelBase)sender;
+            var source = (string)vm.GetPropValue("Source");
+            using (var handle = string.IsNullOrEmpty(source) ? null : MediaSource.Open(source, true))
+            {
+                var size = handle == null ? new Size() : (Size)handle.GetSize();
+                vm.SetPropValue("SourceFramerate", handle == null ? 0.0 : handle.GetFramerate());
+                vm.SetPropValue("SourceDuration", handle == null ? 0L : handle.GetDuration());
+                vm.SetPropValue("SourceWidth", size.Width);
+                vm.SetPropValue("SourceHeight", size.Height);
             }
         }
 
