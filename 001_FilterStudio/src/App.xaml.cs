@@ -170,6 +170,7 @@ namespace FilterStudio
                     AlertWindow alertWindow = new AlertWindow(MainWindow, FilterStudio.Properties.Resources.Alert_IlligalWindowsVersion, VerString);
                     alertWindow.ShowDialog();
                     Current.Shutdown();
+                    return;
                 }
 
                 //Uiスレッドコンテキスト

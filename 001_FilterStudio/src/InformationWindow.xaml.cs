@@ -1,6 +1,5 @@
 using System.Windows;
 using FilterStudio.ViewModels;
-using FilterStudio.Resources;
 using Telerik.Windows.Controls;
 using System.Windows.Controls;
 

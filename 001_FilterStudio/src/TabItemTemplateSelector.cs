@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using FilterStudio.Resources;
 using FilterStudio.ViewModels;
 
 namespace FilterStudio

@@ -30,7 +30,7 @@ namespace Quarovan.WPFLibCore {
         }
 
         /// <summary>
-        /// Accepts MP4 (ISO media), AVI and WMV (ASF) data; size, duration and frame rate stay 0
+        /// Accepts MP4 (ISO media), AVI, WMV/WMA (ASF) and MP3 data; size, duration and frame rate stay 0
         /// as nothing is decoded.
         /// </summary>
         private unsafe bool SetVideoHandler(byte[] bitdata) {
@@ -96,6 +96,9 @@ namespace Quarovan.WPFLibCore {
             }
             if (d.Length >= 16 && d[0] == 0x30 && d[1] == 0x26 && d[2] == 0xB2 && d[3] == 0x75 && d[4] == 0x8E && d[5] == 0x66 && d[6] == 0xCF && d[7] == 0x11) {
                 return "WMV";
+            }
+            if (d.Length >= 4 && ((d[0] == 'I' && d[1] == 'D' && d[2] == '3') || (d[0] == 0xFF && (d[1] & 0xE0) == 0xE0))) {
+                return "MP3";
             }
             return null;
         }

@@ -2,8 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Interactivity;
-using Quarovan.WPFLib.View;
-using Quarovan.WPFLib.ViewModel;
 
 
 namespace FilterStudio.Behaviors

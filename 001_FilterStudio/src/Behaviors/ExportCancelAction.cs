@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism;
 using Microsoft.Practices.Prism.Interactivity;
-using Quarovan.WPFLib.View;
 
 namespace FilterStudio.Behaviors
 {

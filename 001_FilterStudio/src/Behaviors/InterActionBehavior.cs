@@ -1,32 +1,29 @@
 using System.Windows;
 using System.Windows.Interactivity;
 using System.Windows.Input;
-using Quarovan.WPFLib.Common.PhotoMovie.Data;
 using FilterStudio.ViewModels;
-using Quarovan.WPFLib.Common.PhotoMovie.Viewer;
-using Quarovan.WPFLib.Common.PhotoMovie.Viewer.Dialog;
-using Quarovan.WPFLib.Common.Filter;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using System.Windows.Controls;
 using Telerik.Windows.Controls;
-using Quarovan.WPFLib.Common.PhotoMovie.Script.Support;
 using FilterStudio.Views;
 using Quarovan.WPFLib.Common;
-using Quarovan.WPFLib.Common.PhotoMovie.Script.Item;
-using Quarovan.WPFLib.Common.PhotoMovie.Script.Runner;
 
 namespace FilterStudio.Behaviors
 {
-    public abstract class TriggerActionBase : TriggerAction<FrameworkElement>
+    public abstract class TriggerActionBase<T> : TriggerAction<T> where T : DependencyObject
     {
         public static readonly DependencyProperty CommandProperty =
-            DependencyProperty.Register("Command", typeof(ICommand), typeof(TriggerActionBase),  new UIPropertyMetadata());
+            DependencyProperty.Register("Command", typeof(ICommand), typeof(TriggerActionBase<T>),  new UIPropertyMetadata());
 
         public ICommand Command
         {
             get { return (ICommand)GetValue(CommandProperty); }
             set { SetValue(CommandProperty, value); }
         }
+    }
+
+    public abstract class TriggerActionBase : TriggerActionBase<FrameworkElement>
+    {
     }
 
     public class MovieSettingDialogAction : TriggerActionBase

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using Microsoft.Practices.Prism.Interactivity.InteractionRequest;
 using Microsoft.Practices.Prism.Interactivity;
 using Quarovan.WPFLib.Converters;
-using Quarovan.WPFLib.View;
-using Quarovan.WPFLib.ViewModel;
 
 namespace FilterStudio.Behaviors
 {

@@ -4,9 +4,6 @@ using Quarovan.WPFLib.Common;
 using Quarovan.WPFLib.Converters;
 using Quarovan.WPFLib.Model;
 using Quarovan.WPFLib.Model.PhotoMovie;
-using Quarovan.WPFLib.Model.Visitor;
-using Quarovan.WPFLib.ViewModel;
-using Quarovan.WPFLibCore.Model.Visitor;
 
 namespace FilterStudio.Models
 {

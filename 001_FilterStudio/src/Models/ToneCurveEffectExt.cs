@@ -1,8 +1,6 @@
 using Quarovan.WPFLib.Common;
-using Quarovan.WPFLib.ViewModel;
 using Quarovan.WPFLib.Model;
 using Quarovan.WPFLib.Model.PhotoMovie;
-using Quarovan.WPFLib.Model.Visitor;
 
 namespace FilterStudio.Models
 {

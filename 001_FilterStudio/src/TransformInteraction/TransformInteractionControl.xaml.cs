@@ -165,6 +165,8 @@ namespace FilterStudio.TransformInteraction
                 throw new InvalidOperationException("Could not find templated PART: PART_TranslateControls");
             }
             htranslateControlContainer.MouseLeftButtonDown += new MouseButtonEventHandler(OnTranslateControlsMouseLeftButtonDown);
+            ((Panel)GetTemplateChild("PART_RotateControls")).MouseLeftButtonDown += new MouseButtonEventHandler(OnRotateControlsMouseLeftButtonDown);
+            ((Panel)GetTemplateChild("PART_ScaleControls")).MouseLeftButtonDown += new MouseButtonEventHandler(OnScaleControlsMouseLeftButtonDown);
 
             _controlContainer = GetTemplateChild("PART_ControlContainer") as Panel;
             if (_controlContainer == null)

@@ -4,7 +4,6 @@ using System.Windows;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
 using System.ComponentModel;
-using WPFLib.Core;
 using Telerik.Windows.Controls;
 using System.Windows.Input;
 

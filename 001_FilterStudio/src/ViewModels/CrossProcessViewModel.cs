@@ -2,9 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
-using WPFLib.Core;
 using Telerik.Windows.Controls;
-using WPFLib.Attributes;
 
 namespace FilterStudio.ViewModels
 {

@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Collections.Generic;
 using Quarovan.WPFLib.ViewModels.PhotoMovie;
 using Quarovan.WPFLib.ViewModels;
-using Quarovan.WPFLib.Models.Photomovie;
 using System.Windows.Input;
 using Microsoft.Practices.Prism.Commands;
 using System.Threading;
@@ -218,6 +217,8 @@ namespace FilterStudio.ViewModels
             ImageViewModel imageView = scene.GetViewModel("ImageView") as ImageViewModel;
             if (imageView != null)
             {
+                // Clearing raises PropertyChanged even when no effect could be created, so the preload never waits forever.
+                imageView.Effects.Clear();
                 foreach (PencilViewModelBase v in effect)
                     imageView.Effects.Add(v);
             }

@@ -30,7 +30,6 @@ using Microsoft.Win32;
 using Quarovan.WPFLibCore;
 using System.Linq;
 using System.Net.NetworkInformation;
-using Quarovan.WPFLib.Behavior;
 using Quarovan.WPFLib.Control.PhotoMovie;
 
 namespace FilterStudio.ViewModels

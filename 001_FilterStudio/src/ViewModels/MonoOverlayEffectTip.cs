@@ -15,9 +15,9 @@ namespace FilterStudio.ViewModels {
 		/// Null when the first effect is not a MonoOverlayEffectViewModel, and every property below
 		/// then throws.
 		/// </summary>
-		MonoOverlayEffectViewModel Target {
+		Quarovan.WPFLib.ViewModels.PhotoMovie.MonoOverlayEffectViewModel Target {
 			get {
-				return Effects[0] as MonoOverlayEffectViewModel;
+				return Effects[0] as Quarovan.WPFLib.ViewModels.PhotoMovie.MonoOverlayEffectViewModel;
 			}
 		}
 

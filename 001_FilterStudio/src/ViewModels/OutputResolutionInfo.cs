@@ -1,6 +1,4 @@
 using Quarovan.WPFLibCore;
-using Quarovan.WPFLibCore.Model.PhotoMovie;
-using Quarovan.WPFLibCore.Model.Visitor;
 
 namespace FilterStudio.ViewModels
 {

@@ -1,5 +1,3 @@
-using Quarovan.WPFLib.ViewModel;
-using Quarovan.WPFLibCore.Model.PhotoMovie;
 
 namespace FilterStudio.ViewModels
 {

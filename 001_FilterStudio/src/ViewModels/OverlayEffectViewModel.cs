@@ -2,7 +2,6 @@ using System;
 using Quarovan.WPFLib.ViewModels.PhotoMovie;
 using Quarovan.WPFLib.Common.PhotoMovie;
 using Quarovan.WPFLib.Common;
-using Quarovan.WPFLib.Document;
 
 namespace FilterStudio.ViewModels
 {

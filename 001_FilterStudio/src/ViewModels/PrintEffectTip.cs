@@ -11,9 +11,9 @@ namespace FilterStudio.ViewModels {
 		/// <summary>
 		/// Null when the first effect is not a PrintEffectViewModel.
 		/// </summary>
-		PrintEffectViewModel Target {
+		Quarovan.WPFLib.ViewModels.PhotoMovie.PrintEffectViewModel Target {
 			get {
-				return Effects[0] as PrintEffectViewModel;
+				return Effects[0] as Quarovan.WPFLib.ViewModels.PhotoMovie.PrintEffectViewModel;
 			}
 		}
 

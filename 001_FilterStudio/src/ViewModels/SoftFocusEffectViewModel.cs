@@ -2,7 +2,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using Microsoft.Practices.Prism.Commands;
 using Microsoft.Practices.Prism.ViewModel;
-using WPFLib.Core;
 using Telerik.Windows.Controls;
 
 namespace FilterStudio.ViewModels

@@ -1,7 +1,6 @@
 using Quarovan.WPFLib.ViewModels.PhotoMovie;
 using Quarovan.WPFLib.Common.PhotoMovie;
 using Quarovan.WPFLib.Common;
-using Quarovan.WPFLib.Document;
 using System.ComponentModel;
 using Microsoft.Practices.Prism.Commands;
 using System.Windows.Input;

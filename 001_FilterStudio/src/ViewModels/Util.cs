@@ -9,12 +9,6 @@ using System.Windows;
 using FilterStudio.Models;
 using System.Windows.Threading;
 using System.Xml.XPath;
-using Quarovan.WPFLib.Common.PhotoMovie.Script.Item;
-using Quarovan.WPFLib.Common.PhotoMovie.Script.Item.Effect;
-using Quarovan.WPFLib.Common.Filter;
-using Quarovan.WPFLib.Common.PhotoMovie.Script.Item.State;
-using Quarovan.WPFLib.Common.PhotoMovie.Script;
-using Quarovan.WPFLib.Common.PhotoMovie.Script.Item.Common;
 using System.Windows.Controls;
 
 namespace FilterStudio.ViewModels
