@@ -4,7 +4,9 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
+using System.Windows.Input;
 using System.Windows.Media.Imaging;
+using Microsoft.Practices.Prism.Commands;
 using Quarovan.WPFLib.Common;
 using Quarovan.WPFLib.ViewModels;
 using Quarovan.WPFLib.ViewModels.PhotoMovie;
@@ -133,6 +135,28 @@ namespace FilterStudio.ViewModels
         public BitmapSource PreviewBitmap
         {
             get { return Handler.GetPreviewBitmap(new Size(Handler.CanvasWidth, Handler.CanvasHeight), false); }
+        }
+
+        /// <summary>
+        /// タブを閉じる（閉じるボタン）
+        /// </summary>
+        public ICommand CloseCommand
+        {
+            get
+            {
+                if (_closecommand == null)
+                {
+                    _closecommand = new DelegateCommand(Close);
+                }
+                return _closecommand;
+            }
+        }
+        private DelegateCommand _closecommand;
+
+        public void Close()
+        {
+            Handler.DoStop();
+            Handler.EffectTips.Remove(this);
         }
 
         public void UpdatePreview()

@@ -144,7 +144,8 @@ namespace FilterStudio.ViewModels
         [Saved(typeof(LongConverter))]
         public long EditBeginPosition
         {
-            get { return (long)GetPropValue("BeginPosition"); }
+            // the framework's audio has no start position: 0 then
+            get { return (GetPropValue("BeginPosition") as long?) ?? 0; }
             set { SetPropValue("BeginPosition", value); }
         }
 
