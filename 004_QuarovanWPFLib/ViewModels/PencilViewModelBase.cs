@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Dynamic;
 using System.Linq;
 using System.Windows.Data;
 using System.Xml;
@@ -22,7 +23,7 @@ namespace Quarovan.WPFLib.ViewModels
     /// <summary>
     /// モデル１つを包むビューモデル。属性を名前で読み書きし、子モデルのリストは子ビューモデルのリストになる
     /// </summary>
-    public class PencilViewModelBase : INotifyPropertyChanged, IBasicViewModel
+    public class PencilViewModelBase : DynamicObject, INotifyPropertyChanged, IBasicViewModel
     {
         private BasicModelElement _model = new BasicModelElement();
         private readonly Dictionary<string, ObservableCollection<PencilViewModelBase>> _lists = new Dictionary<string, ObservableCollection<PencilViewModelBase>>();
@@ -109,6 +110,21 @@ namespace Quarovan.WPFLib.ViewModels
             if (attr == null || attr.List != null) return;
             attr.SetString(value);
             OnPropertyChanged(name);
+        }
+
+        /// <summary>
+        /// 属性を名前のプロパティとしてバインディングに見せる
+        /// </summary>
+        public override bool TryGetMember(GetMemberBinder binder, out object result)
+        {
+            result = GetPropValue(binder.Name);
+            return _model.GetAttribute(binder.Name) != null;
+        }
+
+        public override bool TrySetMember(SetMemberBinder binder, object value)
+        {
+            SetPropValue(binder.Name, value);
+            return _model.GetAttribute(binder.Name) != null;
         }
 
         public Type GetPropType(string name)
