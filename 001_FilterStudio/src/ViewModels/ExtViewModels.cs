@@ -144,16 +144,15 @@ namespace FilterStudio.ViewModels
         [Saved(typeof(LongConverter))]
         public long EditBeginPosition
         {
-            // the framework's audio has no start position: 0 then
-            get { return (GetPropValue("BeginPosition") as long?) ?? 0; }
-            set { SetPropValue("BeginPosition", value); }
+            get { return (long)GetPropValue("BeginPosition"); }
+            set { SetPropValue("BeginPosition", value); OnPropertyChanged("EditBeginPosition"); }
         }
 
         [Saved(typeof(LongConverter))]
         public long EditEndPosition
         {
             get { return (long)GetPropValue("EndPosition"); }
-            set { SetPropValue("EndPosition", value); }
+            set { SetPropValue("EndPosition", value); OnPropertyChanged("EditEndPosition"); }
         }
 
         [Saved(typeof(LongConverter))]

@@ -103,6 +103,7 @@ namespace Quarovan.WPFLib.Model.PhotoMovie
         {
             CreateObjectAttribute("Source", null, typeof(string), string.Empty);
             CreateObjectAttribute("Duration", null, typeof(long), 0L);
+            CreateObjectAttribute("BeginPosition", null, typeof(long), 0L);
             CreateObjectAttribute("SourceDuration", null, typeof(long), 0L);
             GetListAttribute("Animations");
         }
