@@ -8,6 +8,7 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using Microsoft.Practices.Prism.Commands;
 using Quarovan.WPFLib.Common;
+using Quarovan.WPFLib.Model.PhotoMovie;
 using Quarovan.WPFLib.ViewModels;
 using Quarovan.WPFLib.ViewModels.PhotoMovie;
 
@@ -177,7 +178,8 @@ namespace FilterStudio.ViewModels
                     result[i] = new Hashtable();
                     foreach (var attr in ((IBasicModelElement)Effects[i].AttachedModel).Attributes)
                     {
-                        if (attr.Name != "Active" && EffectStateCollection.Any(s => !Equals(s.Targets[i].GetPropValue(attr.Name), attr.TargetObject)))
+                        // the layout tab animates its position, scale and rotation only
+                        if (attr.Name != "Active" && !(Effects[i].AttachedModel is SceneImageVariable && !attr.Name.StartsWith("BaseImage")) && EffectStateCollection.Any(s => !Equals(s.Targets[i].GetPropValue(attr.Name), attr.TargetObject)))
                         {
                             result[i][attr.Name] = true;
                         }
@@ -191,7 +193,7 @@ namespace FilterStudio.ViewModels
         #region キーフレーム
         private long StateTime(EffectStateViewModel state)
         {
-            return (long)(state.StateTimeRatio * _handler.Duration);
+            return (long)Math.Round(state.StateTimeRatio * _handler.Duration);
         }
 
         private int StateIndexAtTime()

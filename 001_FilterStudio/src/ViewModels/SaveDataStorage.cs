@@ -65,7 +65,7 @@ namespace FilterStudio.ViewModels
             var elmst = xmldoc.CreateElement(StateTag);
             var exst = elmst.CreateNavigator();
 
-            exst.CreateAttribute(null, "StateTimeRatio", null, vm.StateTimeRatio.ToString());
+            exst.CreateAttribute(null, "StateTimeRatio", null, vm.StateTimeRatio.ToString(CultureInfo.InvariantCulture));
             exst.CreateAttribute(null, "EasingParam", null, vm.EasingParam.ToString());
 
             int idx = 0;

@@ -52,6 +52,8 @@ namespace Quarovan.WPFLib.ViewModels.PhotoMovie
             var hash = new Hashtable();
             CollectViewModels(null, hash);
             AudioElements.Clear();
+            Duration = 0;
+            TriggerTime = 0;
             foreach (var vm in hash.Values.Cast<PencilViewModelBase>().Where(v => v.AttachedModel is Audio))
             {
                 AudioElements.Add(vm);
