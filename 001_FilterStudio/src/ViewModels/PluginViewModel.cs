@@ -7,7 +7,7 @@ namespace FilterStudio.ViewModels
     /// <summary>
     /// エフェクトプラグインの基底。派生クラスが名前、リソース、タブの種類を決める
     /// </summary>
-    public class PluginViewModel : IBasicPlugin
+    public abstract class PluginViewModel : IBasicPlugin
     {
         public PluginViewModel()
         {

@@ -86,7 +86,9 @@ namespace Quarovan.WPFLib.Views.PhotoMovie
 
         private void SceneChanged(object sender, PropertyChangedEventArgs e)
         {
-            InvalidateVisual();
+            // view models may change from a worker thread (the version check)
+            if (CheckAccess()) InvalidateVisual();
+            else Dispatcher.BeginInvoke((Action)InvalidateVisual);
         }
 
         /// <summary>
