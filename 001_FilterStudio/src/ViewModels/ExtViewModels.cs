@@ -122,6 +122,7 @@ namespace FilterStudio.ViewModels
         public void SetTargetValue(MainViewModel vm)
         {
             Attach(((BasicModelElement)vm.Audio.AttachedModel).Clone());
+            Duration = SourceDuration;
         }
 
         public void WriteBack(MainViewModel vm)

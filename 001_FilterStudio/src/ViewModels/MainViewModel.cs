@@ -3296,6 +3296,8 @@ namespace FilterStudio.ViewModels
                 {
                     DoStop();
 
+                    ActiveEditAnimation(true);
+                    EffectEnableOperation(EffectEnable);
                     LogoActive(false);
                 }
                 else

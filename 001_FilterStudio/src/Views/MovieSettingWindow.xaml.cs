@@ -92,7 +92,7 @@ namespace FilterStudio.Views
             MovieSettingViewModel sourceModel = DataContext as MovieSettingViewModel;
 
             // nullチェック
-            if (sourceModel == null)
+            if (sourceModel == null || string.IsNullOrEmpty(sourceModel.Source))
             {
                 // 失敗
                 return false;
