@@ -34,6 +34,11 @@ namespace Quarovan.MFCommon {
         private long m_Position;
         private bool m_bLoop;
 
+        public CMFVideoHandler(long duration, double framerate) : this() {
+            m_Duration = duration;
+            m_Framerate = framerate;
+        }
+
         public long GetDuration() {
             return m_Duration;
         }

@@ -30,8 +30,8 @@ namespace Quarovan.WPFLibCore {
         }
 
         /// <summary>
-        /// Accepts MP4 (ISO media), AVI, WMV/WMA (ASF) and MP3 data; size, duration and frame rate stay 0
-        /// as nothing is decoded.
+        /// Accepts MP4 (ISO media), AVI, WMV/WMA (ASF) and MP3 data; size, duration and frame rate are
+        /// what the AVI or MP4 headers state, else 0, as nothing is decoded.
         /// </summary>
         private unsafe bool SetVideoHandler(byte[] bitdata) {
             string format = ReadVideoFormat(bitdata);
@@ -39,8 +39,16 @@ namespace Quarovan.WPFLibCore {
                 return false;
             }
             Cleanup();
+            long duration = 0L;
+            double framerate = 0.0;
+            if (format == "AVI") {
+                ReadAviHeader(bitdata, ref duration, ref framerate);
+            }
+            else if (format == "MP4") {
+                ReadMp4Header(bitdata, ref duration, ref framerate);
+            }
             CMFVideoHandler* pVideo = (CMFVideoHandler*)FileLibWrapper.@new(sizeof(CMFVideoHandler)).ToPointer();
-            *pVideo = new CMFVideoHandler();
+            *pVideo = new CMFVideoHandler(duration, framerate);
             pVideo->SetLoop(m_bLoop);
             m_pVideoHandler = new IntPtr(pVideo);
             m_strVideoFormat = format;
@@ -101,6 +109,94 @@ namespace Quarovan.WPFLibCore {
                 return "MP3";
             }
             return null;
+        }
+
+        /// <summary>
+        /// RIFF chunks down to the 'avih' main header: microseconds per frame, total frames, width, height.
+        /// </summary>
+        private void ReadAviHeader(byte[] d, ref long duration, ref double framerate) {
+            for (long i = 12; i + 8 <= d.Length; i += IsFourCC(d, i, "LIST") ? 12 : 8 + ((BitConverter.ToUInt32(d, (int)i + 4) + 1L) & ~1L)) {
+                if (IsFourCC(d, i, "avih") && i + 48 <= d.Length) {
+                    uint frametime = BitConverter.ToUInt32(d, (int)i + 8);
+                    duration = frametime * (long)BitConverter.ToUInt32(d, (int)i + 24) * 10L;
+                    framerate = (frametime > 0) ? 1000000.0 / frametime : 0.0;
+                    m_Width = BitConverter.ToInt32(d, (int)i + 40);
+                    m_Height = BitConverter.ToInt32(d, (int)i + 44);
+                    return;
+                }
+            }
+        }
+
+        /// <summary>
+        /// 'moov'/'mvhd' gives the duration; the first track with a size in its 'tkhd' (16.16 fixed) gives the
+        /// size, and the frame rate from its 'mdhd' timescale and 'stts' sample counts and deltas.
+        /// </summary>
+        private void ReadMp4Header(byte[] d, ref long duration, ref double framerate) {
+            int moovEnd, trakEnd, mdiaEnd, end;
+            int moov = FindBox(d, 0, d.Length, "moov", out moovEnd);
+            long length, timescale = ReadMediaHeader(d, FindBox(d, moov, moovEnd, "mvhd", out end), out length);
+            duration = (timescale > 0) ? (long)(length * 10000000.0 / timescale) : 0L;
+            for (int trak = moov; (trak = FindBox(d, trak, moovEnd, "trak", out trakEnd)) >= 0; trak = trakEnd) {
+                int tkhd = FindBox(d, trak, trakEnd, "tkhd", out end);
+                int at = (tkhd >= 0 && d[tkhd] == 1) ? 88 : 76;
+                if (tkhd < 0 || ReadBE(d, tkhd + at, 4) == 0) {
+                    continue;
+                }
+                m_Width = ReadBE(d, tkhd + at, 4) / 65536.0;
+                m_Height = ReadBE(d, tkhd + at + 4, 4) / 65536.0;
+                int mdia = FindBox(d, trak, trakEnd, "mdia", out mdiaEnd);
+                timescale = ReadMediaHeader(d, FindBox(d, mdia, mdiaEnd, "mdhd", out end), out length);
+                int stts = FindBox(d, FindBox(d, FindBox(d, mdia, mdiaEnd, "minf", out end), end, "stbl", out end), end, "stts", out end);
+                long samples = 0L, ticks = 0L;
+                for (int i = stts + 8; stts >= 0 && i + 8 <= end; i += 8) {
+                    samples += ReadBE(d, i, 4);
+                    ticks += ReadBE(d, i, 4) * ReadBE(d, i + 4, 4);
+                }
+                framerate = (ticks > 0) ? timescale * (double)samples / ticks : 0.0;
+                return;
+            }
+        }
+
+        /// <summary>
+        /// Timescale of an 'mvhd' or 'mdhd' box (version 0 or 1) and its duration in that scale; 0 without the box.
+        /// </summary>
+        private static long ReadMediaHeader(byte[] d, int box, out long length) {
+            int v = (box >= 0 && d[box] == 1) ? 8 : 0;
+            length = (box >= 0) ? ReadBE(d, box + 16 + v, 4 + v / 2) : 0L;
+            return (box >= 0) ? ReadBE(d, box + 12 + v, 4) : 0L;
+        }
+
+        /// <summary>
+        /// Content offset of the first ISO box of the type between start and end, or -1; boxEnd is where it ends.
+        /// </summary>
+        private static int FindBox(byte[] d, int start, int end, string type, out int boxEnd) {
+            boxEnd = end;
+            while (start >= 0 && start + 8 <= end) {
+                long size = ReadBE(d, start, 4);
+                int head = (size == 1) ? 16 : 8;
+                size = (size == 1) ? ReadBE(d, start + 8, 8) : (size == 0) ? end - start : size;
+                if (size < head) {
+                    break;
+                }
+                boxEnd = (size > end - start) ? end : start + (int)size;
+                if (IsFourCC(d, start + 4, type)) {
+                    return start + head;
+                }
+                start = boxEnd;
+            }
+            return -1;
+        }
+
+        private static long ReadBE(byte[] d, int i, int n) {
+            long value = 0L;
+            for (int k = 0; k < n && i >= 0 && i + n <= d.Length; k++) {
+                value = (value << 8) | d[i + k];
+            }
+            return value;
+        }
+
+        private static bool IsFourCC(byte[] d, long i, string type) {
+            return i >= 0 && i + 4 <= d.Length && d[i] == type[0] && d[i + 1] == type[1] && d[i + 2] == type[2] && d[i + 3] == type[3];
         }
 
         private static unsafe bool ReadImageSize(byte[] d, tagSIZE* size) {
