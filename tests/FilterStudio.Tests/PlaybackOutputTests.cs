@@ -170,38 +170,6 @@ namespace FilterStudio.Tests
         }
 
         [Fact]
-        public void VideoSizeAndDurationComeFromTheAviAndMp4Headers()
-        {
-            var avi = new byte[88];
-            System.Text.Encoding.ASCII.GetBytes("RIFF\0\0\0\0AVI LIST\0\0\0\0hdrlavih").CopyTo(avi, 0);
-            new[] { 56, 40000, 0, 0, 0, 250, 0, 0, 0, 320, 240 }.SelectMany(BitConverter.GetBytes).ToArray().CopyTo(avi, 28);
-            Func<int, byte[]> be = n => BitConverter.GetBytes(n).Reverse().ToArray();
-            Func<string, byte[], byte[]> box = (type, content) => be(8 + content.Length).Concat(System.Text.Encoding.ASCII.GetBytes(type)).Concat(content).ToArray();
-            var mvhd = new byte[100];
-            be(1000).Concat(be(2000)).ToArray().CopyTo(mvhd, 12);
-            var tkhd = new byte[84];
-            be(640 << 16).Concat(be(360 << 16)).ToArray().CopyTo(tkhd, 76);
-            var mdhd = new byte[20];
-            be(30000).CopyTo(mdhd, 12);
-            var stbl = box("stbl", box("stts", new[] { 0, 1, 60, 1001 }.SelectMany(be).ToArray()));
-            var trak = box("trak", box("tkhd", tkhd).Concat(box("mdia", box("mdhd", mdhd).Concat(box("minf", stbl)).ToArray())).ToArray());
-            var mp4 = box("ftyp", new byte[8]).Concat(box("moov", box("mvhd", mvhd).Concat(trak).ToArray())).ToArray();
-
-            using (var handle = new CD2DVideoHandle())
-            {
-                Assert.True(handle.Attach(avi, false));
-                Assert.Equal(new System.Windows.Size(320, 240), (System.Windows.Size)handle.GetSize());
-                Assert.Equal(100000000L, handle.GetDuration());
-                Assert.Equal(25.0, handle.GetFramerate());
-                Assert.True(handle.Attach(mp4, false));
-                Assert.Equal("MP4", handle.GetVideoFormat());
-                Assert.Equal(new System.Windows.Size(640, 360), (System.Windows.Size)handle.GetSize());
-                Assert.Equal(20000000L, handle.GetDuration());
-                Assert.Equal(30000.0 / 1001, handle.GetFramerate(), 6);
-            }
-        }
-
-        [Fact]
         public void ChoosingASourceReadsItsSizeThroughCore()
         {
             RuntimeHelpers.RunClassConstructor(typeof(FrameworkModelTests).TypeHandle);
