@@ -1,4 +1,4 @@
-// Stand-in for the Blend SDK System.Windows.Interactivity: attached triggers that run actions on an event.
+// Stand-in for System.Windows.Interactivity: attached triggers that run actions on an event.
 using System.Collections.Specialized;
 using System.Reflection;
 using System.Windows.Markup;

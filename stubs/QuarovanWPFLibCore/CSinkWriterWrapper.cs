@@ -8,10 +8,6 @@ namespace Quarovan.WPFLibCore {
 
         public string OutputFile { get; private set; }
         public MovieFormat Format { get; private set; }
-        /// <summary>
-        /// The format as given to the char* overload of Init; null after the MovieFormat overload.
-        /// </summary>
-        public string FormatName { get; private set; }
         public int Width { get; private set; }
         public int Height { get; private set; }
         public uint InputFramerate { get; private set; }
@@ -24,7 +20,6 @@ namespace Quarovan.WPFLibCore {
         public uint AudioBitrate { get; private set; }
         public IDictionary<string, long> ExtendParams { get { return m_ExtendParams; } }
         public int VideoFrameCount { get; private set; }
-        public int AudioSampleCount { get; private set; }
         /// <summary>
         /// End of the latest frame or sample written, in 100-nanosecond units.
         /// </summary>
@@ -33,21 +28,18 @@ namespace Quarovan.WPFLibCore {
 
         public unsafe void Init(string outputFile, char* format, int sx, int sy, SinkRollImage roll) {
             Init(outputFile, default(MovieFormat), sx, sy, roll);
-            FormatName = new String(format);
         }
 
         /// <summary>
-        /// Starts a new output: the counts of frames and samples start again from zero.
+        /// Starts a new output: the count of frames starts again from zero.
         /// </summary>
         public void Init(string outputFile, MovieFormat format, int sx, int sy, SinkRollImage roll) {
             OutputFile = outputFile;
             Format = format;
-            FormatName = null;
             Width = sx;
             Height = sy;
             m_RollImage = roll;
             VideoFrameCount = 0;
-            AudioSampleCount = 0;
             WrittenTime = 0L;
             IsFinished = false;
         }
@@ -82,7 +74,6 @@ namespace Quarovan.WPFLibCore {
         }
 
         public void WriteAudioSample(int[] buf, long time, long duration) {
-            AudioSampleCount++;
             WrittenTime = Math.Max(WrittenTime, time + duration);
         }
 

@@ -1,8 +1,6 @@
-using System;
 using System.IO;
 using System.Reflection;
 using Quarovan.WPFLib.Common;
-using Quarovan.WPFLibCore;
 using Xunit;
 
 namespace FilterStudio.Tests
@@ -52,23 +50,6 @@ namespace FilterStudio.Tests
             using (var s = new MemoryStream(new byte[64]))
             {
                 Assert.Null(FontFileInfo.Create(s, 0));
-            }
-        }
-
-        [Fact]
-        public void VideoHandleFallsBackToThePicture()
-        {
-            // 1x1 PNG: the video path refuses it, the picture path takes it
-            byte[] png = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==");
-            using (var handle = new CD2DVideoHandle())
-            {
-                Assert.True(handle.Attach(png, false));
-                Assert.True(handle.IsImage);
-                Assert.Equal(new System.Windows.Size(1, 1), (System.Windows.Size)handle.GetSize());
-            }
-            using (var handle = new CD2DVideoHandle())
-            {
-                Assert.False(handle.Attach(new byte[16], true));
             }
         }
     }

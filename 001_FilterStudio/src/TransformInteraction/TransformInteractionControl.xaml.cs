@@ -6,7 +6,7 @@ using System.Windows.Input;
 namespace FilterStudio.TransformInteraction
 {
     /// <summary>
-    /// The template must supply PART_TranslateControls and PART_ControlContainer as Panels, or
+    /// The template must supply PART_TranslateControls, PART_RotateControls, PART_ScaleControls and PART_ControlContainer as Panels, or
     /// OnApplyTemplate throws.
     /// </summary>
     [TemplatePart(Name = "PART_RotateControls", Type = typeof(Panel))]

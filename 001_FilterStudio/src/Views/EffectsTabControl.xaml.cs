@@ -1,4 +1,5 @@
 using System.Windows.Controls;
+using FilterStudio.ViewModels;
 
 namespace FilterStudio.Views
 {
@@ -10,6 +11,12 @@ namespace FilterStudio.Views
         public EffectsTabControl()
         {
             InitializeComponent();
+        }
+
+        private void EffectTabs_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            // 中のリストの選択変更も上がってくるので、タブの切り替えだけを渡す
+            if (e.OriginalSource == EffectTabs) ((MainViewModel)DataContext).EffectTipSelectionChangedCommand.Execute(null);
         }
     }
 }

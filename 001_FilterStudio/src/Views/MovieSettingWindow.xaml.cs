@@ -84,8 +84,8 @@ namespace FilterStudio.Views
         /// <summary>
         /// Creates the clock only once. Handlers are attached only to a newly created clock, so
         /// repeat calls never subscribe twice. Source must be an absolute path or URI, because new
-        /// Uri throws for null or relative strings. Returns false and leaves Clock null when
-        /// DataContext is not a MovieSettingViewModel.
+        /// Uri throws for relative strings. Returns false and leaves Clock null when
+        /// DataContext is not a MovieSettingViewModel or has no Source.
         /// </summary>
         private bool CreateMediaElementClock()
         {

@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Markup;
 using System.Xml.XPath;
-using Quarovan.WPFLib.Common;
 using Quarovan.WPFLib.Model.PhotoMovie;
 using Quarovan.WPFLib.ViewModels;
 using Quarovan.WPFLib.ViewModels.PhotoMovie;

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows;
-using Quarovan.WPFLib.Common;
 
 namespace Quarovan.WPFLib.Common.PhotoMovie
 {

@@ -1,5 +1,4 @@
 using System;
-using Quarovan.WPFLib.Common;
 
 namespace Quarovan.WPFLib.Common.PhotoMovie
 {

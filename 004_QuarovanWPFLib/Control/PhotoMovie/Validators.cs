@@ -50,7 +50,8 @@ namespace Quarovan.WPFLib.Control.PhotoMovie
         {
             using (var handle = MediaSource.Open(filename, true))
             {
-                return handle != null;
+                // 音声だけのファイルは素材にならない
+                return handle != null && handle.GetVideoFormat() != "MP3";
             }
         }
     }
