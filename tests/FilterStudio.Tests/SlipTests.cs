@@ -13,7 +13,7 @@ namespace FilterStudio.Tests
         [Fact]
         public void PresetWhoseEffectsCannotBeCreatedStillEndsThePreloadWait()
         {
-            AssemblyHandler.AppendAddOn(new AssemblyInfo { TargetAssembly = typeof(PluginViewModel).Assembly, ModelNameSpace = "FilterStudio.Models", ViewModelNameSpace = "FilterStudio.ViewModels" });
+            StorageTests.RegisterApplication();
             var preset = new EffectPresetViewModel();
             preset.PresetAddEvent.Reset();
             // MainViewModel.CreateEffectViewModels hands over an empty list when no plug-in of the preset gives a tab

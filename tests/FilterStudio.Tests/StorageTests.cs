@@ -26,9 +26,15 @@ namespace FilterStudio.Tests
     {
         private static readonly Dictionary<string, BasicModelElement> Entries;
 
-        static StorageTests()
+        // as App.OnStartup registers the application
+        internal static void RegisterApplication()
         {
             AssemblyHandler.AppendAddOn(new AssemblyInfo { TargetAssembly = typeof(PluginViewModel).Assembly, ModelNameSpace = "FilterStudio.Models", ViewModelNameSpace = "FilterStudio.ViewModels" });
+        }
+
+        static StorageTests()
+        {
+            RegisterApplication();
             // EffectResource.xml entries, read as ObjectCreator.AddResourceResource does (kept out of its shared registry)
             var nav = new XPathDocument(Resource("EffectResource.xml")).CreateNavigator();
             nav.MoveToChild(XPathNodeType.Element);

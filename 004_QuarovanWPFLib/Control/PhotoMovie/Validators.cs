@@ -23,11 +23,7 @@ namespace Quarovan.WPFLib.Control.PhotoMovie
             {
                 data = File.ReadAllBytes(filename);
             }
-            catch (IOException ex)
-            {
-                throw new PhotoMovieException(BasicErrorCode.FailedToExecute, filename + " : " + ex.Message, typeof(MediaSource));
-            }
-            catch (UnauthorizedAccessException ex)
+            catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
             {
                 throw new PhotoMovieException(BasicErrorCode.FailedToExecute, filename + " : " + ex.Message, typeof(MediaSource));
             }
