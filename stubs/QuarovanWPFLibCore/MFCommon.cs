@@ -9,6 +9,10 @@ namespace Quarovan.MFCommon {
         private long m_Duration;
         private bool m_bActive;
 
+        public CAudioPlayContextBlock(long duration) : this() {
+            m_Duration = duration;
+        }
+
         public long GetDuration() {
             return m_Duration;
         }

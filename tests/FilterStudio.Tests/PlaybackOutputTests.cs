@@ -137,6 +137,36 @@ namespace FilterStudio.Tests
         }
 
         [Fact]
+        public void TheBackgroundSoundIsOpenedInCoreWithItsRangeOnPlayAndOnExport()
+        {
+            // the framework's Audio: the application's AudioExt (with EndPosition) needs WPF's IValueConverter
+            RuntimeHelpers.RunClassConstructor(typeof(FrameworkModelTests).TypeHandle);
+            var handler = new ContextHandlerViewModel { CanvasWidth = 8, CanvasHeight = 2, Duration = 10000000, OutputFramerate = 3000 };
+            handler.AttachResource("FilterStudio.Tests.Data.FrameworkScene.xml");
+            var bgm = handler.AudioElements.Single();
+            bgm.SetPropValue("Source", "");
+            var player = new AudioControler();
+            player.Initialize(handler);
+            Assert.Empty(player.Contexts);
+
+            bgm.SetPropValue("Source", "bgm.mp3");
+            bgm.SetPropValue("BeginPosition", 20000000L);
+            bgm.SetPropValue("SourceDuration", 50000000L);
+            // as SoundSettingWindow opens it for playing
+            player.Initialize(handler);
+            var context = player.Contexts.Single();
+            Assert.Equal(new object[] { "bgm.mp3", 20000000L, 50000000L, 10000000L, 0L },
+                new object[] { context.FileName, context.BeginPosition, context.EndPosition, context.FadeInDuration, context.FadeOutDuration });
+            Assert.Equal(30000000, context.GetDuration());
+
+            handler.MyStatus = PlayStatus.MAKE_VIDEO;
+            context = handler.OutputAudio.Contexts.Single();
+            Assert.Equal("bgm.mp3", context.FileName);
+            Assert.Equal(30000000, context.GetDuration());
+            Assert.Same(handler.Writer, context.AnimateCallBack.Target);
+        }
+
+        [Fact]
         public void ValidatorsRefuseWhatCoreCannotOpen()
         {
             var picture = TempFile(Png(1920, 1080));

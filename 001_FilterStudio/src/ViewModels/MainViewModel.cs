@@ -3221,13 +3221,13 @@ namespace FilterStudio.ViewModels
 
         public void ImportFile(string filename)
         {
-            // Refused while no key or trial has been accepted. The path is kept so that
-            // overwrite-save writes back to the same file.
+            // Refused while no key or trial has been accepted. The path of a file that was read is
+            // kept so that overwrite-save writes back to the same file.
             if (SerialNumber < 0) return;
             var param = new SaveDataStorage();
             try
             {
-                param.Import(filename, this);
+                if (!param.Import(filename, this)) return;
                 ParamSaveFileName = filename;
                 TriggerTime = 0; // プレビュー表示準備
             }

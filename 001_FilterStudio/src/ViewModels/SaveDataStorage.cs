@@ -270,7 +270,10 @@ namespace FilterStudio.ViewModels
             xmldoc.PreserveWhitespace = false;
             xmldoc.Save(filename);
         }
-        public void Import(string filename, MainViewModel vm)
+        /// <summary>
+        /// False when the file was refused after its alert, and vm is left as it was
+        /// </summary>
+        public bool Import(string filename, MainViewModel vm)
         {
             this.SoundSetting = vm.CreateViewModelObject(typeof(SoundSettingViewModel).Name) as SoundSettingViewModel;
             this.MovieSetting = new MovieSettingViewModel();
@@ -300,7 +303,7 @@ namespace FilterStudio.ViewModels
                 // modal alert.
                 var wnd = new AlertWindow(Application.Current.MainWindow, Resources.Alert_IlligalTssFile, e.ToString());
                 wnd.ShowDialog();
-                return;
+                return false;
             }
 
             elm1 = xmldoc.DocumentElement;
@@ -329,7 +332,7 @@ namespace FilterStudio.ViewModels
                         ivvm.Information = Resources.title_CurrentVersion + System.Windows.Forms.Application.ProductVersion + "\n" + Resources.title_ImportDataVersion + ver;
                         var wnd = new IlleigalVersionWindow(Application.Current.MainWindow, ivvm);
                         wnd.ShowDialog();
-                        return;
+                        return false;
                     }
                 }
             }
@@ -347,7 +350,7 @@ namespace FilterStudio.ViewModels
                 {
                     var wnd = new AlertWindow(Application.Current.MainWindow, Resources.Alert_ReadPropertyError, prop[0]);
                     wnd.ShowDialog();
-                    return;
+                    return false;
                 }
                 elns = xmldoc.DocumentElement.GetElementsByTagName(EffectTipsTag);
                 if (elns.Count != 1) throw new ArgumentException("<" + EffectTipsTag + "> is illegal count");
@@ -357,7 +360,7 @@ namespace FilterStudio.ViewModels
             {
                 var wnd = new AlertWindow(Application.Current.MainWindow, Resources.Alert_IlligalTssFile, e.ToString());
                 wnd.ShowDialog();
-                return;
+                return false;
             }
 
             // Invalid source files are cleared here, before WriteBack, so they never reach the
@@ -377,6 +380,7 @@ namespace FilterStudio.ViewModels
                     vm.AddEffect(effect);
                 }
             }
+            return true;
         }
     }
 }

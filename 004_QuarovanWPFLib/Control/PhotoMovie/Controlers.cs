@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Quarovan.WPFLib.ViewModels;
 using Quarovan.WPFLib.ViewModels.PhotoMovie;
 using Quarovan.WPFLibCore;
 
@@ -15,15 +16,37 @@ namespace Quarovan.WPFLib.Control.PhotoMovie
         private CAudioWrapper _player;
         private readonly List<CAudioContext> _contexts = new List<CAudioContext>();
 
+        /// <summary>
+        /// 開いた音声のCoreのコンテキスト
+        /// </summary>
+        internal IList<CAudioContext> Contexts
+        {
+            get { return _contexts; }
+        }
+
         public void Initialize(ContextHandlerViewModel handler)
         {
             Dispose();
             _handler = handler;
             _player = new CAudioWrapper();
+            // Each sound with a source is opened in Core from BeginPosition to EndPosition (the whole source
+            // where the model has no EndPosition) with its fades.
             foreach (var audio in handler.AudioElements)
             {
-                _contexts.Add(new CAudioContext());
+                var source = (string)audio.GetPropValue("Source");
+                if (string.IsNullOrEmpty(source)) continue;
+                var end = (long?)audio.GetPropValue("EndPosition") ?? (long)audio.GetPropValue("SourceDuration");
+                _contexts.Add(_player.CreateContext(source, (long)audio.GetPropValue("BeginPosition"), end, Fade(audio, "FadeIn"), Fade(audio, "FadeOut")));
             }
+        }
+
+        /// <summary>
+        /// フェードの時間（100ns単位）。フェードがないか、長さが割合のときは0
+        /// </summary>
+        private static long Fade(PencilViewModelBase audio, string name)
+        {
+            var fade = audio.GetViewModel(name) as AnimationViewModelBase;
+            return fade == null || fade.Duration.IsTimeRate ? 0 : fade.Duration.TimeValue;
         }
 
         /// <summary>

@@ -138,6 +138,14 @@ namespace Quarovan.WPFLib.ViewModels.PhotoMovie
         internal CSinkWriterWrapper Writer { get; private set; }
 
         /// <summary>
+        /// 出力中の音声
+        /// </summary>
+        internal AudioControler OutputAudio
+        {
+            get { return _outputaudio; }
+        }
+
+        /// <summary>
         /// 再生中、時間をelapsedだけ進める。Durationに達したらそこで止めてOnEndPreviewを起こす
         /// </summary>
         internal void Advance(long elapsed)
@@ -188,7 +196,7 @@ namespace Quarovan.WPFLib.ViewModels.PhotoMovie
             {
                 Writer.SetExtendParam(pair.Key, pair.Value.Value);
             }
-            // The background sound reaches the writer through Core's audio contexts.
+            // The Core audio context of each sound with a source hands its samples to the writer.
             _outputaudio = new AudioControler();
             _outputaudio.Initialize(this);
             _outputaudio.Feed(Writer.WriteAudioSample);
