@@ -26,7 +26,7 @@ namespace FilterStudio
         public long CurrentPosition
         {
             // Registered without metadata, so it defaults to 0 and setting it triggers no
-            // callback. In the XAML above, the inner RadSlider has no binding to this property.
+            // callback. The inner RadSlider's Value is bound to this property.
             get { return (long)GetValue(CurrentPositionProperty); }
             set { SetValue(CurrentPositionProperty, value); }
         }

@@ -103,5 +103,13 @@ namespace FilterStudio.Views {
 				vm.DropArgs	=	e;
 			}
 		}
+
+		/// <summary>
+		/// 版の更新、お知らせ、広告（EditModeControl）のクリックで、そのTagのアドレスを開く。空なら何もしない
+		/// </summary>
+		private void OpenUrl_Click(object sender, RoutedEventArgs e) {
+			var url = ((DependencyObject)e.OriginalSource).GetValue(TagProperty) as string;
+			if (!string.IsNullOrEmpty(url)) System.Diagnostics.Process.Start(url);
+		}
 	}
 }
