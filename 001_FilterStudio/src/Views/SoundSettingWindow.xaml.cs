@@ -157,6 +157,9 @@ namespace FilterStudio.Views
                         {
                             PlayHandlerViewModel.Duration = ix.SourceDuration;
                         }
+                        // Core opens the new sound in place of the old one.
+                        AudioControler.Initialize(PlayHandlerViewModel);
+                        AudioControler.TriggerSelf();
                 }
                 else
                 {
@@ -219,6 +222,7 @@ namespace FilterStudio.Views
             {
                 PlayHandlerViewModel.Duration = 0;
             }
+            AudioControler.Initialize(PlayHandlerViewModel);
         }
 
         private void Numeric_GotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
