@@ -52,7 +52,12 @@ namespace Quarovan.WPFLibCore
         public String FontFace
         {
             get { return m_FontFace;  }
-            set { m_FontFace = value; }
+            set
+            {
+                m_FontFace = value;
+                // The face's metrics give Height and the bearing adjustments.
+                m_FontInfo = String.IsNullOrEmpty(value) ? null : FontInfoManager.GetFontInfo(new System.Windows.Media.Typeface(value));
+            }
         }
 
         public Double Weight

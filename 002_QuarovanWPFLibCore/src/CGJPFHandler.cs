@@ -120,8 +120,8 @@ namespace Quarovan.WPFLibCore
 
             try
             {
-                // A stream left by an earlier attach is overwritten here without being closed
-                // first.
+                // A stream left by an earlier attach is closed first.
+                if (m_DataStream != null) m_DataStream.Close();
                 m_DataStream = File.OpenRead(filename);
 
                 // サイズを取得します
