@@ -45,11 +45,10 @@ namespace Quarovan.WPFLib.Common
 
             try
             {
-                // With no folder given, the filter itself is passed as the path, so it must name a
-                // directory rather than a pattern.
+                // With no folder given, the current directory is searched.
                 if (string.IsNullOrEmpty(path))
                 {
-                    names = Directory.GetFiles(filter);
+                    names = Directory.GetFiles(Directory.GetCurrentDirectory(), filter);
                 }
                 else
                 {
@@ -167,7 +166,8 @@ namespace Quarovan.WPFLib.Common
             lock (_thisLock)
             {
                 // A name-only entry has no assembly, so every lookup below skips it. RemoveAddOn
-                // cannot find it either, because the match is on TargetAssembly.Location.
+                // cannot find it either, because the match is on TargetAssembly.Location, and
+                // returns false.
                 _assemblycomponents.Add(new AssemblyInfo { FileName = name, TargetAssembly = null });
                 return true;
             }
@@ -195,7 +195,7 @@ namespace Quarovan.WPFLib.Common
                 AssemblyInfo remove = null;
 
                 // Only the first entry with a matching location is removed. The method returns
-                // true whether or not anything was found.
+                // whether anything was found.
                 foreach (AssemblyInfo info in _assemblycomponents)
                 {
                     if (info.TargetAssembly != null)
@@ -214,7 +214,7 @@ namespace Quarovan.WPFLib.Common
                     // assembly.
                     remove.TargetAssembly = null;
                 }
-                return true;
+                return remove != null;
             }
         }
 
@@ -329,8 +329,8 @@ namespace Quarovan.WPFLib.Common
         /// <returns>Streamが戻る</returns>
         public static Stream GetSystemResource(string resourcename)
         {
-            // This reads the list without taking the lock, unlike the lookups above, and the first
-            // assembly holding the resource wins.
+            // The first assembly holding the resource wins.
+            lock (_thisLock)
             foreach (AssemblyInfo ainfo in _assemblycomponents)
             {
                 if (ainfo.TargetAssembly == null)
@@ -366,7 +366,7 @@ namespace Quarovan.WPFLib.Common
                     return retval;
                 }
             }
-            // This also iterates without the lock.
+            lock (_thisLock)
             foreach (AssemblyInfo ainfo in _assemblycomponents)
             {
                 if (ainfo.TargetAssembly == null)
@@ -409,6 +409,7 @@ namespace Quarovan.WPFLib.Common
                 }
             }
 
+            lock (_thisLock)
             foreach (AssemblyInfo ainfo in _assemblycomponents)
             {
                 if (ainfo.TargetAssembly == null)
@@ -428,7 +429,7 @@ namespace Quarovan.WPFLib.Common
         }
 
         /// <summary>
-        /// Guards the add-on list for the append, remove and type lookup methods.
+        /// Guards the add-on list for every method that reads or changes it.
         /// </summary>
         static object _thisLock = new object();
 

@@ -79,8 +79,7 @@ namespace Quarovan.WPFLib.Common
         public object ConvertBack(object value, Type targetType
             , object parameter, CultureInfo culture)
         {
-            // The long is widened to double before formatting; above 2^53 it can lose precision.
-            return ((double)((long)value)).ToString(culture);
+            return ((long)value).ToString(culture);
         }
 
         public object Convert(object value, Type targetType

@@ -118,9 +118,9 @@ namespace Quarovan.WPFLib.Common
             }
 
             // The fitted size is turned into a whole-number reduction factor of the source.
-            // Example: 1000 wide into 300 gives 0.3, floored to 0 and raised to 1, so the source
-            // size comes back unchanged.
-            double subscale = ret.Width / szSrc.Width;
+            // Example: 1000 wide fitted to 300 gives 3.33, floored to 3, so a third of the source
+            // comes back.
+            double subscale = szSrc.Width / ret.Width;
             subscale = Math.Floor(subscale);
             // A floor of 1 avoids a zero divisor and means the result is never larger than szSrc.
             if (subscale < 1) { subscale = 1; }

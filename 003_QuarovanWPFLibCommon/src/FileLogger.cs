@@ -120,8 +120,9 @@ namespace Quarovan.WPFLib.Common
         /// <param name="filename">対象ファイル</param>
         public static void Initialize(string filename)
         {
-            // The logger is assigned before its file is opened, so if opening throws, a logger
-            // without a writer remains and Logging is a no-op.
+            // An earlier logger's file is closed first. The logger is assigned before its file is
+            // opened, so if opening throws, a logger without a writer remains and Logging is a no-op.
+            Close();
             _mylogger = new FileLogger();
             _mylogger.Initialize(filename);
         }
@@ -133,9 +134,10 @@ namespace Quarovan.WPFLib.Common
         public static void Logging(string message)
         {
             // Messages sent before Initialize or after Close are dropped.
-            if (_mylogger != null)
+            var logger = _mylogger;
+            if (logger != null)
             {
-                _mylogger.Logging(message);
+                logger.Logging(message);
             }
         }
 

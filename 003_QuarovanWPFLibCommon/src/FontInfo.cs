@@ -536,8 +536,8 @@ namespace Quarovan.WPFLib.Common
                     {
                         // Hex without prefix, e.g. "3000-30FF" gives 0x3000..0x30FF; End is
                         // inclusive, matching the <= test in the lookup.
-                        begin = int.Parse(p[0], System.Globalization.NumberStyles.AllowHexSpecifier);
-                        end = int.Parse(p[1], System.Globalization.NumberStyles.AllowHexSpecifier);
+                        begin = int.Parse(p[0], System.Globalization.NumberStyles.HexNumber);
+                        end = int.Parse(p[1], System.Globalization.NumberStyles.HexNumber);
                         list.Add(new UnicodeRangeInfo(begin, end, target));
                     }
                 }
@@ -589,7 +589,7 @@ namespace Quarovan.WPFLib.Common
         /// </summary>
         private static void CreateConvertList()
         {
-            _innerconverttable = new List<UnicodeRangeInfo>();
+            var list = new List<UnicodeRangeInfo>();
 
             // The ranges come from the family maps of the system composite font.
             var ff = new FontFamily("Global User Interface");
@@ -611,9 +611,11 @@ namespace Quarovan.WPFLib.Common
                 if (lang == null || lang.Name == ci.Name)
                 {
                     // List order is kept, and the lookup returns the first matching range.
-                    UnicodeRangeInfo.Apppend(_innerconverttable, fm.Unicode, fm.Target);
+                    UnicodeRangeInfo.Apppend(list, fm.Unicode, fm.Target);
                 }
             }
+            // Published only once filled, so a lookup on another thread never sees a partial list.
+            _innerconverttable = list;
 
         }
 

@@ -31,9 +31,6 @@ namespace Quarovan.WPFLib.Common
         /// </summary>
         public LogBase()
         {
-            // MyLock is static, so each new logger replaces the single lock object shared by every
-            // LogBase instance.
-            MyLock = new object();
         }
 
         /// <summary>
@@ -70,6 +67,6 @@ namespace Quarovan.WPFLib.Common
         /// <summary>
         /// ロック用
         /// </summary>
-        protected static object MyLock { get; private set; }
+        protected static object MyLock { get; } = new object();
     }
 }

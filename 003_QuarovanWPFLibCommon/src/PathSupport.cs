@@ -36,7 +36,7 @@ namespace Quarovan.WPFLib.Common
                 // カレントディレクトリにあるリソースファイルにアクセスできない
                 // configファイルで起動ディレクトリを設定した時は取得できているかもしれず
 
-                var path2 = System.Reflection.Assembly.GetEntryAssembly().Location;
+                var path2 = System.Reflection.Assembly.GetEntryAssembly()?.Location;
                 if (!string.IsNullOrEmpty(path2))
                 {
                     path2 = System.IO.Path.GetDirectoryName(path2);

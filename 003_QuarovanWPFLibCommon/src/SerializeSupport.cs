@@ -137,6 +137,8 @@ namespace Quarovan.WPFLib.Common
                     {
                         foreach (var item in ilist)
                         {
+                            // A null item is skipped, as a null property is.
+                            if (item == null) continue;
                             var elm = xmldoc.CreateElement("item");
                             var nav = elm.CreateNavigator();
 

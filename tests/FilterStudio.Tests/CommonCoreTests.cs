@@ -1,5 +1,6 @@
 using System.IO;
 using System.Reflection;
+using System.Windows;
 using Quarovan.WPFLib.Common;
 using Xunit;
 
@@ -27,6 +28,29 @@ namespace FilterStudio.Tests
             var plugin = Assert.Single(AssemblyHandler.GetPluginInterface(asm));
             Assert.IsType<SamplePlugin>(plugin);
             Assert.Same(asm, plugin.Asm);
+        }
+
+        [Fact]
+        public void AssembliesAreLoadedFromTheGivenFolderOrTheCurrentOne()
+        {
+            var file = typeof(CommonCoreTests).Assembly.Location;
+            var folder = Directory.GetCurrentDirectory();
+            try
+            {
+                Directory.SetCurrentDirectory(Path.GetDirectoryName(file));
+                Assert.Single(AssemblyHandler.GetAssembly(Path.GetDirectoryName(file), Path.GetFileName(file)));
+                Assert.Single(AssemblyHandler.GetAssembly("", Path.GetFileName(file)));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(folder);
+            }
+        }
+
+        [Fact]
+        public void FitSizeIsTheLargestWholeReductionThatStillCoversTheArea()
+        {
+            Assert.Equal(new Size(500, 400), DesignLayout.CalcFitSize(new Size(1000, 800), new Size(300, 300)));
         }
 
         [Fact]
