@@ -296,6 +296,7 @@ namespace FilterStudio
                 if (regValue == "True")
                 {
                 }
+                regKey.Close();
             }
         }
 

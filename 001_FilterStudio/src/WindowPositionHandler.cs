@@ -59,6 +59,10 @@ public static class WindowPositionHandler
             catch
             {
             }
+            finally
+            {
+                regKey.Close();
+            }
         }
     }
 
@@ -79,5 +83,6 @@ public static class WindowPositionHandler
             regKey.SetValue(Height, ((int)target.Height).ToString());
             regKey.SetValue(State, target.WindowState.ToString());
         }
+        regKey.Close();
     }
 }

@@ -19,7 +19,7 @@ namespace FilterStudio.Behaviors
             ContentControl owner = this.AssociatedObject as FilterStudio.Views.MainView;
             // The main window becomes the owner when the action is not attached to the main view.
             if (owner == null) owner = Application.Current.MainWindow;
-                        var window = new InformationWindow(owner, FilterStudio.Properties.Resources.Confirm_ResetStyle);
+                        var window = new InformationWindow(owner, context.Content);
             window.DataContext = context.Content;
             window.ShowDialog();
 

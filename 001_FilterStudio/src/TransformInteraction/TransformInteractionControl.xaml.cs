@@ -6,7 +6,7 @@ using System.Windows.Input;
 namespace FilterStudio.TransformInteraction
 {
     /// <summary>
-    /// The template must supply PART_TranslateControls, PART_RotateControls, PART_ScaleControls and PART_ControlContainer as Panels, or
+    /// The template must supply PART_ClickControls, PART_TranslateControls, PART_RotateControls, PART_ScaleControls and PART_ControlContainer as Panels, or
     /// OnApplyTemplate throws.
     /// </summary>
     [TemplatePart(Name = "PART_RotateControls", Type = typeof(Panel))]
@@ -135,10 +135,8 @@ namespace FilterStudio.TransformInteraction
 
         private void TranslateXY(double deltaX, double deltaY)
         {
-            // The drag delta is divided by Width and Height, so a 50-pixel drag on a control 200
-            // wide adds 0.25 to X. Width and Height must be set explicitly; when unset they are
-            // NaN and so is the result.
-            Translate = new Point(Translate.X + deltaX / Width, Translate.Y + deltaY / Height);
+            // Translate is in control pixels, as GetScale and GetDeltaAngle read it.
+            Translate = new Point(Translate.X + deltaX, Translate.Y + deltaY);
         }
 
         private void ScaleXY(double newScale)
@@ -147,15 +145,15 @@ namespace FilterStudio.TransformInteraction
         }
 
         /// <summary>
-        /// Both lookups below resolve the same panel, so a press on it runs both handlers in
-        /// subscription order.
+        /// A press on the click panel only raises Click; the translate, rotate and scale panels
+        /// raise it once and start their drag.
         /// </summary>
         public override void OnApplyTemplate()
         {
-            Panel translateControlContainer = GetTemplateChild("PART_TranslateControls") as Panel;
+            Panel translateControlContainer = GetTemplateChild("PART_ClickControls") as Panel;
             if (translateControlContainer == null)
             {
-                throw new InvalidOperationException("Could not find templated PART: PART_TranslateControls");
+                throw new InvalidOperationException("Could not find templated PART: PART_ClickControls");
             }
             translateControlContainer.MouseLeftButtonDown += new MouseButtonEventHandler(OnClickControlsMouseLeftButtonDown);
 

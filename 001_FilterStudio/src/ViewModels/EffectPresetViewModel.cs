@@ -99,6 +99,7 @@ namespace FilterStudio.ViewModels
                     // returns null afterwards.
                     _handler = null;
                 }
+                PresetAddEvent.Dispose();
             }
             // Release unmanaged resources. If disposing is false,
             // only the following code is executed.

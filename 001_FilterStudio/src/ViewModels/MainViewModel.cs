@@ -150,7 +150,7 @@ namespace FilterStudio.ViewModels
         }
 
         /// <summary>
-        /// Only the worker is released, and only on an explicit Dispose.
+        /// Only the worker is released and the advert timer stopped, and only on an explicit Dispose.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -161,6 +161,7 @@ namespace FilterStudio.ViewModels
                     worker.Dispose();
                     worker = null;
                 }
+                dispatcherTimer.Stop();
             }
         }
         #endregion
@@ -672,11 +673,13 @@ namespace FilterStudio.ViewModels
             }
             else
             {
-                // An entry whose plugin is not in PluginList is dropped without notice.
+                // An entry whose plugin is not in PluginList, or whose tab cannot be built, is
+                // dropped without notice.
                 var plugin = SearchPlugin(effecttip.Name);
                 if (plugin != null)
                 {
                     var vm = CreateEffect(plugin);
+                    if (vm == null) return;
                     foreach (var item in vm.Effects)
                     {
                         var name = item.GetPropValue("ObjectName") as string;

@@ -34,6 +34,7 @@ namespace FilterStudio.ViewModels {
 				OnPropertyChanged("Red");
 				OnPropertyChanged("Green");
 				OnPropertyChanged("Blue");
+				OnPropertyChanged("GrayLevel");
 			}
 		}
 

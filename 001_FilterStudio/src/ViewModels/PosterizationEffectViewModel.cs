@@ -141,7 +141,7 @@ namespace FilterStudio.ViewModels
         {
             get
             {
-                return Properties.FilterInfoResources.PosterizationEffectName;
+                return Properties.FilterInfoResources.PrintEffectName;
             }
         }
         #endregion

@@ -318,9 +318,14 @@ namespace FilterStudio.ViewModels
                 {
                     bool good = true;
 
-                    int src0 = int.Parse(srcver[0]);
+                    int src0, src1;
+                    if (!int.TryParse(srcver[0], out src0) || !int.TryParse(srcver[1], out src1))
+                    {
+                        var wnd = new AlertWindow(Application.Current.MainWindow, Resources.Alert_IlligalTssFile, ver);
+                        wnd.ShowDialog();
+                        return false;
+                    }
                     int cur0 = int.Parse(curver[0]);
-                    int src1 = int.Parse(srcver[1]);
                     int cur1 = int.Parse(curver[1]);
                     if (src0 > cur0) good = false;
                     else if (src0 == cur0 && src1 > cur1) good = false;

@@ -147,7 +147,8 @@ namespace FilterStudio.Views
 
         /// <summary>
         /// Clearing the check raises MediaButton_Unchecked, which pauses the clock, so the button
-        /// shows stopped once the movie ends.
+        /// shows stopped once the movie ends. The paused clock goes back to the start, so the next
+        /// play resumes from there.
         /// </summary>
         private void Clock_Completed(object sender, System.EventArgs e)
         {
@@ -156,6 +157,7 @@ namespace FilterStudio.Views
             {
                 // チェック有りだったら無しにする
                 MediaButton.IsChecked = false;
+                PreviewMediaElement.Clock.Controller.Seek(TimeSpan.Zero, TimeSeekOrigin.BeginTime);
             }
         }
 

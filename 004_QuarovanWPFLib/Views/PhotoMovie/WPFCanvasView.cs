@@ -169,7 +169,7 @@ namespace Quarovan.WPFLib.Views.PhotoMovie
         }
 
         /// <summary>
-        /// 素材をキャンバス中央に、キャンバスを覆う大きさで置き、BaseImageScale/Rotate(ラジアン)/Translate(キャンバスに対する割合)をかけて描く
+        /// 素材をキャンバス中央に、キャンバスを覆う大きさで置き、BaseImageScale/Rotate(ラジアン)/Translate(キャンバスのピクセル)をかけて描く
         /// </summary>
         private void DrawSource(DrawingContext dc, PencilViewModelBase vm, object stock, Size canvas)
         {
@@ -182,7 +182,7 @@ namespace Quarovan.WPFLib.Views.PhotoMovie
             var transform = new TransformGroup();
             transform.Children.Add(new ScaleTransform(scale, scale));
             transform.Children.Add(new RotateTransform(((vm.GetPropValue("BaseImageRotate") as double?) ?? 0.0) * 180 / Math.PI));
-            transform.Children.Add(new TranslateTransform(canvas.Width * (0.5 + translate.X), canvas.Height * (0.5 + translate.Y)));
+            transform.Children.Add(new TranslateTransform(canvas.Width / 2 + translate.X, canvas.Height / 2 + translate.Y));
             dc.PushTransform(transform);
             var rect = new Rect(-size.Width / 2, -size.Height / 2, size.Width, size.Height);
             if (picture != null)
